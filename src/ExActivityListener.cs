@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class ExActivityListener : AndroidJavaProxy
+{
+    public ExActivityListener() : base("com.quaterel.jfxd.ExActivityListener")
+    {
+    }
+
+    public void sendToUnity(string ss)
+    {
+        Debug.Log("==============" + ss);
+        AdsManagerInfo.Instance.ReceiveJavaMessage(ss);
+    }
+}

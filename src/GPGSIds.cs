@@ -1,0 +1,4 @@
+public static class GPGSIds
+{
+    public const string leaderboard_high_score = "YOUR_LEADERBOARD_ID";
+}

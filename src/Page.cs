@@ -1,0 +1,6 @@
+public enum Page
+{
+    Home,
+    After,
+    Null
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class RescueButton : MonoBehaviour
+{
+    private void OnEnable()
+    {
+    }
+
+    private void OnDisable()
+    {
+    }
+}

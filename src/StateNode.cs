@@ -1,0 +1,5 @@
+public enum StateNode {
+    Load,
+    Menu,
+    Game
+}
