@@ -1073,6 +1073,7 @@ public class GameController : MonoBehaviour {
 
         //ENTERS LEVEL 1
         appController.leveledChallengeNumber = 1;
+        appController.SaveLeveledChallengeNumber();
 
         menuController.OnEndTutorial();
         HideTutorialAnim();

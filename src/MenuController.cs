@@ -439,6 +439,15 @@ public class MenuController : MonoBehaviour {
 		StartCoroutine(OnReviveExpiration(true, false));
 
 	}
+	public void OnReviveTapped() {
+		AdsManagerInfo.Instance.PlayAdsVideo(() => {
+			StopRevive();
+			HideRevive();
+			appController.lifetimeTotalRevivesUsed++;
+			appController.SaveLifetimeTotalRevivesUsed();
+			StartCoroutine(gameController.Revive());
+		});
+	}
 	public void ImmediateEndRound() {
 		StartCoroutine(OnReviveExpiration(false, false));
 	}

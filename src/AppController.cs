@@ -1,0 +1,169 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+public class AppController : MonoBehaviour
+{
+	[Header("Controllers")]
+	[SerializeField] private MenuController menuController;
+	[SerializeField] private GameController gameController;
+	[SerializeField] private ChallengesController challengesController;
+	[SerializeField] private ShopController shopController;
+
+	[Header("Scene")]
+	public int DefaultLCount;
+	public int revivePlatfromThreshHold;
+	public bool interstitialDuringChallenge;
+	public bool isIphoneX;
+
+	[NonSerialized] public bool RED, AUTO, LEVELING_ENABLED, CH, VR;
+
+	[NonSerialized] public int leveledChallengeNumber, bestScore, coinCount, currentBallIndex, ballsComplete, challengesComplete,
+		lifetimeTotalGamesPlayed, lifetimeTotalRevivesUsed, daysInARow, gamesPlayedThisSession, totalDeathCount;
+	[NonSerialized] public bool soundEnabled, vibrationEnabled, controlsInverted, isPremium, firstRound = true;
+	[NonSerialized] public bool[] ballCompletions = new bool[18], challengeCompletions = new bool[50];
+
+	void Awake()
+	{
+		if (!PlayerPrefs.HasKey(S.SegmentIndex))
+			PlayerPrefs.SetInt(S.SegmentIndex, UnityEngine.Random.Range(0, Enum.GetValues(typeof(Segment)).Length));
+
+		string segment = ((Segment)PlayerPrefs.GetInt(S.SegmentIndex)).ToString();
+		RED = segment.StartsWith("RED_");
+		AUTO = segment.Contains("_AUTO_");
+		CH = segment.Contains("_LCH_");
+		LEVELING_ENABLED = CH || segment.Contains("_LNCH_");
+		VR = segment.EndsWith("_VR");
+
+		leveledChallengeNumber = PlayerPrefs.GetInt(S.LeveledChallengeNumber);
+		bestScore = PlayerPrefs.GetInt(S.BestScore);
+		coinCount = PlayerPrefs.GetInt(S.CoinCount);
+		soundEnabled = PlayerPrefs.GetInt(S.SoundEnabled, 1) == 1;
+		vibrationEnabled = PlayerPrefs.GetInt(S.VibrationEnabled, 1) == 1;
+		controlsInverted = PlayerPrefs.GetInt(S.ControlsInverted) == 1;
+		currentBallIndex = PlayerPrefs.GetInt(S.CurrentBallIndex);
+		lifetimeTotalGamesPlayed = PlayerPrefs.GetInt(S.LifetimeTotalGamesPlayed);
+		lifetimeTotalRevivesUsed = PlayerPrefs.GetInt(S.LifetimeTotalRevivesUsed);
+		daysInARow = PlayerPrefs.GetInt(S.DaysInARow, 1);
+		isPremium = PlayerPrefs.GetInt(S.IsPremium) == 1;
+
+		for (int i = 0; i < ballCompletions.Length; i++)
+			ballCompletions[i] = i == 0 || PlayerPrefs.GetInt(S.BallsComplete + i) == 1;
+		ballsComplete = ballCompletions.Count(c => c);
+
+		for (int i = 0; i < challengeCompletions.Length; i++)
+			challengeCompletions[i] = PlayerPrefs.GetInt(S.ChallengesComplete + i) == 1;
+		challengesComplete = challengeCompletions.Count(c => c);
+	}
+
+	void Start()
+	{
+		menuController._Start();
+		gameController._Restart(false, "0123456", false, false, false);
+		StartCoroutine(AdsManagerInfo.Instance.RequestServer());
+		MaxSdk.InitializeSdk();
+	}
+
+	void Update()
+	{
+		gameController._Update();
+		menuController._Update();
+	}
+
+	public void UpdateDayTimer()
+	{
+		DateTime today = DateTime.Today;
+		if (PlayerPrefs.HasKey(S.LastSessionDate))
+		{
+			int days = (today - DateTime.Parse(PlayerPrefs.GetString(S.LastSessionDate))).Days;
+			if (days == 1)
+				daysInARow++;
+			else if (days > 1)
+				daysInARow = 1;
+		}
+		PlayerPrefs.SetString(S.LastSessionDate, today.ToString("yyyy-MM-dd"));
+		PlayerPrefs.SetInt(S.DaysInARow, daysInARow);
+		PlayerPrefs.SetInt(S.MaximumDaysInARow, Mathf.Max(daysInARow, PlayerPrefs.GetInt(S.MaximumDaysInARow)));
+	}
+
+	public void OnEndRound()
+	{
+		bool challengeFinished = menuController.levelCompletedShown && !LEVELING_ENABLED;
+		menuController.levelCompletedShown = false;
+
+		if (challengeFinished)
+		{
+			menuController.FinishChallengeBackToMenu();
+		}
+		else if (challengesController.GetChallengeActive())
+		{
+			challengesController.RestartChallenge();
+			shopController.RestartChallenge();
+			menuController.BackToLevel();
+			gameController._Restart(false, "0123456", false, interstitialDuringChallenge, true);
+		}
+		else
+		{
+			menuController.BackToStart(false);
+			gameController._Restart(false, "0123456", false, false, false);
+		}
+		gameController.PanDown();
+	}
+
+	public void OnRestart()
+	{
+		menuController.BackToStart(false);
+		gameController._Restart(false, "0123456", false, false, false);
+	}
+
+	public void ShowLeaderboard()
+	{
+		Social.ReportScore(bestScore, GPGSIds.leaderboard_high_score, (bool success) => { });
+		Social.ShowLeaderboardUI();
+	}
+
+	public void TryShowReviewNag()
+	{
+		Store.RequestReview();
+	}
+
+	public void RestorePurchases()
+	{
+		Store.RestorePurchases(bought =>
+		{
+			if (bought)
+			{
+				isPremium = true;
+				PlayerPrefs.SetInt(S.IsPremium, 1);
+			}
+		});
+	}
+
+	public void OpenSyraroInstagram()
+	{
+		Application.OpenURL("http://www.studio.example/instagram");
+	}
+
+	public void SaveLeveledChallengeNumber() { PlayerPrefs.SetInt(S.LeveledChallengeNumber, leveledChallengeNumber); }
+	public void SaveBestScore() { PlayerPrefs.SetInt(S.BestScore, bestScore); }
+	public void SaveCoinCount() { PlayerPrefs.SetInt(S.CoinCount, coinCount); }
+	public void SaveSoundEnabled() { PlayerPrefs.SetInt(S.SoundEnabled, soundEnabled ? 1 : 0); }
+	public void SaveVibrationEnabled() { PlayerPrefs.SetInt(S.VibrationEnabled, vibrationEnabled ? 1 : 0); }
+	public void SaveControlsInverted() { PlayerPrefs.SetInt(S.ControlsInverted, controlsInverted ? 1 : 0); }
+	public void SaveCurrentBallIndex() { PlayerPrefs.SetInt(S.CurrentBallIndex, currentBallIndex); }
+	public void SaveLifetimeTotalGamesPlayed() { PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, lifetimeTotalGamesPlayed); }
+	public void SaveLifetimeTotalRevivesUsed() { PlayerPrefs.SetInt(S.LifetimeTotalRevivesUsed, lifetimeTotalRevivesUsed); }
+
+	public void SaveBallCompletions(int index)
+	{
+		PlayerPrefs.SetInt(S.BallsComplete + index, ballCompletions[index] ? 1 : 0);
+		ballsComplete = ballCompletions.Count(c => c);
+	}
+
+	public void SaveChallengeCompletions()
+	{
+		for (int i = 0; i < challengeCompletions.Length; i++)
+			PlayerPrefs.SetInt(S.ChallengesComplete + i, challengeCompletions[i] ? 1 : 0);
+		challengesComplete = challengeCompletions.Count(c => c);
+	}
+}

@@ -1,0 +1,5 @@
+public enum HapticType
+{
+	Selection,
+	Success
+}

@@ -1,0 +1,10 @@
+public enum PColor
+{
+	RED,
+	BLUE,
+	YELLOW,
+	PINK,
+	ORANGE,
+	TEAL,
+	GREEN
+}
