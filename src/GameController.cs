@@ -881,8 +881,8 @@ public class GameController : MonoBehaviour {
 			int removeCount = tubesToRemove.Count;
 			for (int i = 0; i < removeCount; i++)
 			{
-				spawnedTubes[i].Recycle();
-				spawnedTubes.Remove(spawnedTubes[i]);
+				tubesToRemove[i].Recycle();
+				spawnedTubes.Remove(tubesToRemove[i]);
 			}
 
 			tubesToRemove.Clear();
@@ -1751,8 +1751,8 @@ public class GameController : MonoBehaviour {
 		int removeCount = platformsToRemove.Count;
 		for (int i = 0; i < removeCount; i++)
 		{
-			spawnedPlatforms[i]._Recycle();
-			spawnedPlatforms.Remove(spawnedPlatforms[i]);
+			platformsToRemove[i]._Recycle();
+			spawnedPlatforms.Remove(platformsToRemove[i]);
 		}
 
 		platformsToRemove.Clear();

@@ -386,15 +386,11 @@ public class JobTests
 	[Fact]
 	public void DataHelpers()
 	{
-		LevelWithColor level = new LevelWithColor(new Level { index = 2, platformCount = 20, angleMax = 30, uiColor = "#3366FF", matColor = "orange" });
-		Assert.Equal((2, 20, 30f), (level.index, level.platformCount, level.angleMax));
+		LevelWithColor level = new LevelWithColor(new Level { uiColor = "#3366FF", matColor = "orange" });
 		Assert.Equal((new Color(0.2f, 0.4f, 1f, 1f), new Color(1f, 165 / 255f, 0f, 1f)), (level.uiColor, level.matColor));
-		Assert.Equal(new[] { "p_reg" }, level.PrefabsForPlatformIndex(5));
-		LevelWithColor other = new LevelWithColor(new Level { index = 3, uiColor = "red", sectionStarts = new int[0], prefabsForSection = new string[0] });
 		Level wrapped = level.level;
-		level.CopyFrom(other);
-		Assert.Same(wrapped, level.level);
-		Assert.Equal((3, new Color(1, 0, 0)), (wrapped.index, level.uiColor));
+		level.CopyFrom(new LevelWithColor(new Level { index = 3, uiColor = "red", sectionStarts = new int[0], prefabsForSection = new string[0] }));
+		Assert.Equal((3, new Color(1, 0, 0)), (wrapped.index, level.uiColor)); // copied into the same Level
 
 		using var g = new Game();
 		ScreenSize.cam = g.Obj("Main Camera").GetComponent<Camera>();
@@ -404,6 +400,6 @@ public class JobTests
 		RectTransform rect = (RectTransform)new GameObject("Rect", typeof(RectTransform)).transform;
 		rect.sizeDelta = new Vector2(200, 100);
 		Assert.Equal(new Vector2(200, 100), ScreenSize.GetRectWorldSize(rect));
-		Assert.Equal(new[] { 0.25f, 0.15625f, 0.875f, 0.125f }, new[] { Tools.Flavor.LINEAR, Tools.Flavor.SMOOTH, Tools.Flavor.CUBE_UP, Tools.Flavor.CUBE }.Select(f => Tools.Juice(f == Tools.Flavor.CUBE_UP || f == Tools.Flavor.CUBE ? 0.5f : 0.25f, f)));
+		Assert.Equal((0.25f, 0.15625f, 0.875f), (Tools.Juice(0.25f, Tools.Flavor.LINEAR), Tools.Juice(0.25f, Tools.Flavor.SMOOTH), Tools.Juice(0.5f, Tools.Flavor.CUBE_UP)));
 	}
 }

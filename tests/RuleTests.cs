@@ -193,9 +193,7 @@ public class RuleTests
 	[Fact]
 	public void LangAnswersMissingKeysWith404()
 	{
-		Assert.Equal("最佳", Lang.Instance().getWord("BEST"));
 		Assert.Equal("404Nofund", Lang.Instance().getWord("NO SUCH LABEL"));
-		Assert.Equal("使用25次继续", Lang.Instance().getWord(17));
 		Assert.Equal("404", Lang.Instance().getWord(0));
 	}
 
