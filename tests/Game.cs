@@ -24,8 +24,7 @@ public sealed class Game : IDisposable
 		Environment.SetEnvironmentVariable("WWW_HOSTS", "game.server.example=" + ConfigServer.Start());
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
 		EngineHost.Reset();
-		// the static events and flags outlive a scene, as they would outlive a scene load in Unity
-		typeof(MaxSdkCallbacks).GetField("OnSdkInitializedEvent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+		// the game's static flags outlive a scene, as they would outlive a scene load in Unity
 		GameController.isGamePlay = GameController.isRescue = false;
 		PlayerPrefs.SetInt(global::S.SegmentIndex, (int)segment);
 		if (level > 0) PlayerPrefs.SetInt(global::S.LeveledChallengeNumber, level);

@@ -228,7 +228,7 @@ namespace UnityEngine
 
         // Object.Instantiate: a deep copy of a GameObject's hierarchy whose references into the copied
         // hierarchy point at the copies; the copy joins the live scene.
-        internal static Object Clone(Object original, Transform parent, Object.Placement? at)
+        internal static Object Clone(Object original, Transform parent)
         {
             GameObject source = original is Component oc ? oc.gameObject : (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -237,7 +237,6 @@ namespace UnityEngine
             GameObject copy = CopyObject(source, map);
             foreach (var pair in map) if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
             copy.transform.SetParent(parent, false);
-            if (at.HasValue) { copy.transform.position = at.Value.pos; copy.transform.rotation = at.Value.rot; }
             List<MonoBehaviour> woken = pendingLoad;
             pendingLoad = load;
             if (load != null) load.AddRange(woken);
@@ -303,10 +302,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get { return EngineHost.FrameTime * timeScale; } }
-        public static float unscaledDeltaTime { get { return EngineHost.FrameTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
+        public static float deltaTime { get { return EngineHost.FrameTime; } }
         public static int frameCount { get; internal set; }
     }
 

@@ -59,8 +59,7 @@ namespace UnityEngine
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -79,8 +78,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public bool CompareTag(string t) { return tag == t; }
-        public void SendMessage(string methodName) { EngineHost.Send(this, methodName, new object[0]); }
 
         public static GameObject Find(string name)
         {
@@ -88,6 +85,5 @@ namespace UnityEngine
                 if (go.activeInHierarchy && (name.Contains("/") ? go.transform.Path().EndsWith(name) : go.name == name)) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return EngineHost.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
     }
 }

@@ -7,14 +7,11 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
@@ -24,14 +21,12 @@ namespace UnityEngine
         public static Touch[] touches { get { return current.ToArray(); } }
         public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static Vector3 mousePosition { get { return current.Count > 0 ? (Vector3)current[0].position : Vector3.zero; } }
 
-        public static void HostTouchDown(Vector2 pos) { current = new List<Touch> { new Touch { position = pos, phase = TouchPhase.Began, tapCount = 1 } }; }
+        public static void HostTouchDown(Vector2 pos) { current = new List<Touch> { new Touch { position = pos, phase = TouchPhase.Began } }; }
         public static void HostTouchMove(Vector2 pos)
         {
             if (current.Count == 0) { HostTouchDown(pos); return; }
             Touch t = current[0];
-            t.deltaPosition = pos - t.position;
             t.position = pos;
             t.phase = TouchPhase.Moved;
             current[0] = t;
@@ -40,7 +35,6 @@ namespace UnityEngine
         {
             if (current.Count == 0) return;
             Touch t = current[0];
-            t.deltaPosition = Vector2.zero;
             t.phase = TouchPhase.Ended;
             current[0] = t;
         }
@@ -53,7 +47,6 @@ namespace UnityEngine
             Touch t = current[0];
             if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) { current.Clear(); return; }
             t.phase = TouchPhase.Stationary;
-            t.deltaPosition = Vector2.zero;
             current[0] = t;
         }
     }

@@ -32,7 +32,6 @@ namespace UnityEngine
             if ((object)obj == null) return;
             EngineHost.Schedule(Time.time + t, () => EngineHost.DestroyNow(obj));
         }
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -48,22 +47,8 @@ namespace UnityEngine
             return null;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original, null, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineHost.Clone(original, parent, null); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)EngineHost.Clone(original, null, new Placement(position, rotation));
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)EngineHost.Clone(original, parent, new Placement(position, rotation));
-        }
-
-        internal struct Placement
-        {
-            public Vector3 pos; public Quaternion rot;
-            public Placement(Vector3 p, Quaternion r) { pos = p; rot = r; }
-        }
+        public static T Instantiate<T>(T original) where T : Object { return (T)EngineHost.Clone(original, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)EngineHost.Clone(original, parent); }
     }
 
     public class Component : Object
@@ -73,16 +58,12 @@ namespace UnityEngine
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string t) { return owner.tag == t; }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { EngineHost.Send(owner, methodName, new object[0]); }
     }
 
     public class Behaviour : Component
@@ -99,7 +80,6 @@ namespace UnityEngine
                     EngineHost.Message(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
@@ -156,8 +136,5 @@ namespace UnityEngine
             invokes.Add(new EngineHost.Invocation { method = methodName, at = Time.time + time, rate = repeatRate });
         }
         public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal readonly int id = nextId++;
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         internal virtual bool Touches(Collider other) { return false; }
     }
@@ -73,11 +72,7 @@ namespace UnityEngine
     {
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode) { }
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
         public void AddTorque(Vector3 torque, ForceMode mode) { }
     }
 
