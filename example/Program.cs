@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 // The start: does the engine's part. Starts the config server stand-in, builds the scene, runs frames and
 // plays a script (the file given, else standard input), one command a line:
-// seed N, wait S, press Type.Method [arg], click NAME, touch X Y, drag X Y, release, screen, show NAME.
+// seed N, wait S, press Type.Method [arg], click NAME, type NAME TEXT, touch X Y, drag X Y, release, screen, show NAME.
 public static class Program
 {
 	public static void Main(string[] args)
@@ -45,6 +45,11 @@ public static class Program
 				if (target == null) Console.WriteLine("error: no active button " + rest);
 				else if (!target.GetComponent<Button>().interactable) Console.WriteLine("error: " + rest + " is not interactable");
 				else target.GetComponent<Button>().onClick.Invoke();
+				break;
+			case "type":
+				GameObject field = Find(words[0], true, g => g.GetComponent<InputField>() != null);
+				if (field == null) Console.WriteLine("error: no active input field " + words[0]);
+				else field.GetComponent<InputField>().text = rest.Substring(words[0].Length).Trim();
 				break;
 			case "touch": Input.HostTouchDown(Point(words)); EngineHost.Frame(); break;
 			case "drag": Input.HostTouchMove(Point(words)); EngineHost.Frame(); break;
@@ -107,8 +112,13 @@ public static class Program
 			if (c is Graphic gr) s += " color=" + Hex(gr.color);
 			if (c is Image i) s += " sprite=" + (i.sprite == null ? "none" : i.sprite.name) + " fill=" + i.fillAmount.ToString("0.##", CultureInfo.InvariantCulture) + (i.enabled ? "" : " disabled");
 			if (c is Slider sl) s += " value=" + sl.value.ToString("0.##", CultureInfo.InvariantCulture);
+			if (c is SpriteRenderer sr) s += " sprite=" + (sr.sprite == null ? "none" : "yes");
+			if (c is Renderer r && !r.enabled) s += " disabled";
 			if (c is Selectable se) s += " interactable=" + se.interactable.ToString().ToLower();
 		}
+		Vector3 scale = g.transform.localScale;
+		if (scale.x != 1 || scale.y != 1 || scale.z != 1)
+			s += " scale=" + string.Join(",", new[] { scale.x, scale.y, scale.z }.Select(v => v.ToString("0.##", CultureInfo.InvariantCulture)));
 		return s;
 	}
 

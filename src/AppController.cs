@@ -18,10 +18,11 @@ public class AppController : MonoBehaviour
 
 	[NonSerialized] public bool RED, AUTO, LEVELING_ENABLED, CH, VR;
 
-	[NonSerialized] public int leveledChallengeNumber, bestScore, coinCount, currentBallIndex, ballsComplete, challengesComplete,
+	[NonSerialized] public int leveledChallengeNumber, bestScore, coinCount, currentBallIndex, ballsComplete,
 		lifetimeTotalGamesPlayed, lifetimeTotalRevivesUsed, daysInARow, gamesPlayedThisSession, totalDeathCount;
 	[NonSerialized] public bool soundEnabled, vibrationEnabled, controlsInverted, isPremium, firstRound = true;
 	[NonSerialized] public bool[] ballCompletions = new bool[18], challengeCompletions = new bool[50];
+	public int challengesComplete { get { return challengeCompletions.Count(c => c); } }
 
 	void Awake()
 	{
@@ -53,7 +54,6 @@ public class AppController : MonoBehaviour
 
 		for (int i = 0; i < challengeCompletions.Length; i++)
 			challengeCompletions[i] = PlayerPrefs.GetInt(S.ChallengesComplete + i) == 1;
-		challengesComplete = challengeCompletions.Count(c => c);
 	}
 
 	void Start()
@@ -129,8 +129,10 @@ public class AppController : MonoBehaviour
 
 	public void RestorePurchases()
 	{
+		menuController.ShowLoadingIcon();
 		Store.RestorePurchases(bought =>
 		{
+			menuController.HideLoadingIcon();
 			if (bought)
 			{
 				isPremium = true;
@@ -164,6 +166,5 @@ public class AppController : MonoBehaviour
 	{
 		for (int i = 0; i < challengeCompletions.Length; i++)
 			PlayerPrefs.SetInt(S.ChallengesComplete + i, challengeCompletions[i] ? 1 : 0);
-		challengesComplete = challengeCompletions.Count(c => c);
 	}
 }

@@ -205,9 +205,7 @@ public class ChallengesController : MonoBehaviour
             // currentLevelIndex must already hold the level picked in OnLevelButton; if it is
             // still -1, this write throws.
             appController.challengeCompletions[currentLevelIndex] = true;
-            // The save runs as a coroutine on this component, so it stops if this GameObject is
-            // deactivated before it finishes.
-            StartCoroutine(gameController.WaitThenSaveChallengeCompletions());
+            gameController.StartCoroutine(gameController.WaitThenSaveChallengeCompletions());
         }
         challengePanelOut = false;
         challengeActive = false;        
@@ -523,11 +521,11 @@ public class ChallengesController : MonoBehaviour
     private void UpdateAll(int pageIndex)
     {
         //Update fill and text in Challenges button
-        challengeButtonCompletionText.text = appController.leveledChallengeNumber + "/" + challengeCount;
+        challengeButtonCompletionText.text = appController.challengesComplete + "/" + challengeCount;
         // The float cast avoids integer division. For example, 10 of 50 gives 0.2, which fills a
         // fifth of the image and blends 20% of the way from the first fill color toward the
         // second.
-        float amount = (((float)appController.leveledChallengeNumber) /challengeCount);
+        float amount = (((float)appController.challengesComplete) /challengeCount);
         Color fillColor = Color.Lerp(challengeButtonFillColors[0], challengeButtonFillColors[1], amount);
         challengeButtonFillImage.fillAmount = amount;
         challengeButtonFillImage.color = fillColor;

@@ -2281,6 +2281,7 @@ public class GameController : MonoBehaviour {
 
 		GameObject gameObject = tubePrefab.Spawn(poleRotator, Vector3.zero);
 		gameObject.transform.localPosition = tubePos;
+		gameObject.GetComponentInChildren<MeshRenderer>().enabled = !bgEnabled;
 
 		lastSpawnedTube = gameObject;
 

@@ -27,6 +27,7 @@ public class Lang
         cn.Add("CONTINUE", "继续");
         cn.Add("Level", "关卡");
         cn.Add("\nPassed!", "\n通过了！");
+        cn.Add("COMPLETE!", "完成！");
         cn.Add("NO THANKS", "不了谢谢");
         cn.Add("SECOND CHANCE", "第二次机会");
         cn.Add("BEST", "最佳");
@@ -62,6 +63,7 @@ public class Lang
         eng.Add("CONTINUE", "CONTINUE");
         eng.Add("Level", "Level");
         eng.Add("\nPassed!", "\nPassed！");
+        eng.Add("COMPLETE!", "COMPLETE!");
         eng.Add("NO THANKS", "NO THANKS");
         eng.Add("SECOND CHANCE", "SECOND CHANCE");
         eng.Add("BEST", "BEST");

@@ -735,7 +735,7 @@ public class MenuController : MonoBehaviour {
 
 	private IEnumerator _ShowFinishChallenge() {
 
-			levelFailText.text = Lang.Instance().getWord("Level")+ (appController.leveledChallengeNumber - 1)+ Lang.Instance().getWord("\nPassed!");
+			if (appController.LEVELING_ENABLED) levelFailText.text = Lang.Instance().getWord("Level")+ (appController.leveledChallengeNumber - 1)+ Lang.Instance().getWord("\nPassed!");
 			levelFailText.gameObject.SetActive(true);
 
 			yield return new WaitForSeconds(0.3f);

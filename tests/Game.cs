@@ -11,7 +11,7 @@ using Xunit;
 // the config server stand-in behind WWW_HOSTS, the example's scene and its script commands; the console is kept.
 public sealed class Game : IDisposable
 {
-	public readonly SceneBuilder.Scene Scene;
+	public SceneBuilder.Scene Scene { get; private set; }
 	readonly StringWriter log = new StringWriter();
 	readonly TextWriter console = Console.Out;
 	readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
@@ -23,13 +23,20 @@ public sealed class Game : IDisposable
 			Environment.SetEnvironmentVariable(v, null);
 		Environment.SetEnvironmentVariable("WWW_HOSTS", "game.server.example=" + ConfigServer.Start());
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
-		EngineHost.Reset();
-		// the game's static flags outlive a scene, as they would outlive a scene load in Unity
-		GameController.isGamePlay = GameController.isRescue = false;
+		PlayerPrefs.Reload();
 		PlayerPrefs.SetInt(global::S.SegmentIndex, (int)segment);
 		if (level > 0) PlayerPrefs.SetInt(global::S.LeveledChallengeNumber, level);
 		setup?.Invoke();
 		UnityEngine.Random.InitState(7);
+		Relaunch();
+	}
+
+	// the app closed and started again on the same saved progress
+	public void Relaunch()
+	{
+		EngineHost.Reset();
+		// the game's static flags outlive a scene, as they would outlive a scene load in Unity
+		GameController.isGamePlay = GameController.isRescue = false;
 		Scene = SceneBuilder.Build();
 		EngineHost.Frame();
 	}

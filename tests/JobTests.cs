@@ -103,17 +103,21 @@ public class JobTests
 	[Fact]
 	public void ChallengeIsPickedPlayedSavedAndLost()
 	{
-		using var g = new Game();
+		using var g = new Game(setup: () => PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, 2)); // the third game unlocks a ball
 		g.Wait(1);
 		string[] Circles() => EngineHost.AllObjects().Where(o => o.name == "ChallengeCircle(Clone)").Take(3)
 			.Select(c => c.transform.Find("Lock").gameObject.activeSelf ? "locked" : c.GetComponent<Image>().color.Equals(new Color(0.35f, 0.85f, 0.35f)) ? "done" : "open").ToArray();
+		Assert.Equal("0/50", g.Text("ChallengeButton/CompletionText"));
 		g.Do("click ChallengeButton");
 		Assert.Equal(new[] { "open", "locked", "locked" }, Circles());
 		g.Do("click Number");
 		Assert.Equal(("#1", "Jump on 10 platforms"), (g.Text("Panel/LevelPanel/TitleText"), g.Text("Panel/LevelPanel/DescriptionText")));
 		g.Do("click Panel/LevelPanel/StartButton", "wait 1", "click StartButton");
-		for (int i = 0; i < 20 && !g.Active("LevelFailText"); i++) g.Steer(1);
-		g.Do("release", "wait 3.5", "click RestartButton", "wait 1");
+		for (int i = 0; i < 200 && !g.Active("RestartButton"); i++) g.Steer(0.1f);
+		Assert.Equal(("完成！", "1/50"), (g.Text("LevelFailText"), g.Text("ChallengeButton/CompletionText")));
+		g.Do("release", "click RestartButton", "wait 1"); // tapped at once: the ball unlock follows
+		Assert.Equal("NEW BALL!", g.Text("UnlockText"));
+		g.Do("wait 3", "click EquipButton", "wait 1");
 		Assert.Equal(1, g.Pref(S.ChallengesComplete + 0));
 		Assert.Equal(new[] { "done", "open", "locked" }, Circles());
 
@@ -124,6 +128,10 @@ public class JobTests
 		Assert.Equal(new[] { "done", "open", "locked" }, Circles());
 		Assert.False(g.Scene.Challenges.GetChallengeActive());
 		Assert.True(g.Scene.Challenges.GetChallengePanelOut());
+		g.Relaunch();
+		g.Wait(1);
+		Assert.Equal("1/50", g.Text("ChallengeButton/CompletionText"));
+		Assert.Equal(new[] { "done", "open", "locked" }, Circles());
 	}
 
 	[Fact]
@@ -200,13 +208,16 @@ public class JobTests
 		Assert.True(g.Obj("InfoFrost").GetComponent<Image>().raycastTarget);
 		g.Do("click URLButton", "click Info/CloseButton");
 		Assert.False(g.Obj("InfoFrost").GetComponent<Image>().raycastTarget);
-		g.Do("click PrivacyPolicyButton", "click LeaderboardButton", "click RestoreButton", "click InstagramButton", "click MoreGamesButton",
-			"press Yinsi.Click_Yinsi");
+		g.Do("click PrivacyPolicyButton", "click LeaderboardButton", "click RestoreButton");
+		Assert.True(g.Obj("LoadingIcon/icon").GetComponent<Image>().enabled && g.Active("BlackFrost")); // until the store answers
+		g.Do("wait 0.5");
+		Assert.False(g.Obj("LoadingIcon/icon").GetComponent<Image>().enabled || g.Active("BlackFrost"));
+		g.Do("click InstagramButton", "click MoreGamesButton", "click PrivacyButton");
 		foreach (string line in new[] { "OpenURL http://www.studio.example/\n", "OpenURL http://www.studio.example/terms/privacypolicy.html",
 			"[leaderboard] ReportScore 0 YOUR_LEADERBOARD_ID", "[leaderboard] ShowLeaderboardUI", "[store] RestorePurchases",
 			"OpenURL http://www.studio.example/instagram", "{\"cmd\":\"5\"}", "{\"cmd\":\"20\"}" })
 			Assert.Contains(line, g.Log);
-		Assert.False(g.Scene.App.isPremium);
+		Assert.Equal((false, -1), (g.Scene.App.isPremium, g.Pref(S.IsPremium)));
 	}
 
 	[Fact]
@@ -267,16 +278,19 @@ public class JobTests
 	{
 		using var g = new Game();
 		g.Wait(0.5f);
-		g.Obj("GameController/backgroundInput").GetComponent<InputField>().text = "http://" + ServePng(64, 32) + "/bg.png";
-		g.Do("press GameController.LoadBackground", "wait 0.1", "press GameController.OnBackgroundEnabled true", "press GameController.OnFingerEnabled false");
+		g.Do("type GameController/backgroundInput http://" + ServePng(64, 32) + "/bg.png", "press GameController.LoadBackground", "wait 0.1", "press GameController.OnBackgroundEnabled true", "press GameController.OnFingerEnabled false");
 		GameObject bg = g.Obj("GameController/backgroundSprite");
 		Assert.True(bg.activeSelf && bg.GetComponent<SpriteRenderer>().sprite != null && bg.transform.localScale.x == 16800f / 32);
-		Assert.All(g.Scene.Pole.Cast<Transform>().Where(t => t.name.StartsWith("Tube") && t.gameObject.activeSelf), t => Assert.False(t.GetComponentInChildren<MeshRenderer>().enabled));
+		void TubesHidden() => Assert.All(g.Scene.Pole.Cast<Transform>().Where(t => t.name.StartsWith("Tube") && t.gameObject.activeSelf), t => Assert.False(t.GetComponentInChildren<MeshRenderer>().enabled));
+		TubesHidden();
 		Assert.False(g.Active("GameController/fingerTransform"));
 		g.Do("press GameController.OnLevelSelectorStatusChanged true", "click Level-7");
 		Assert.Equal(new[] { "7", "8" }, new[] { g.Text("Square0/Text"), g.Text("Square1/Text") });
 		Assert.Contains("On Level Selected..7", g.Log);
 		Assert.Equal(7, g.Scene.App.leveledChallengeNumber);
+		g.Do("wait 1", "click EquipButton", "wait 1", "click StartButton"); // level 7 passed 6: a ball was unlocked
+		g.Steer(4);
+		TubesHidden(); // the tubes spawned during the round too
 	}
 
 	// a one-shot HTTP server on loopback that answers a PNG header of that size
