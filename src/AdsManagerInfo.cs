@@ -155,7 +155,7 @@ public class AdsManagerInfo : MonoBehaviour
 
     public void ShowBanner(Action onSuccessful)
     {
-        onRewardedSuccessful = onSuccessful;
+        onRewardedSuccessful += onSuccessful;
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("cmd", Const.CMD_SHOW_BANNER + "");
         sendToNative(dic);
@@ -163,7 +163,7 @@ public class AdsManagerInfo : MonoBehaviour
 
     public void HideBanner(Action onSuccessful)
     {
-        onRewardedSuccessful = onSuccessful;
+        onRewardedSuccessful += onSuccessful;
         Dictionary<string, string> dic = new Dictionary<string, string>();
         dic.Add("cmd", Const.CMD_HIDE_BANNER + "");
         sendToNative(dic);

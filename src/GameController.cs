@@ -90,6 +90,7 @@ public class GameController : MonoBehaviour {
 	[SerializeField] private InputField backgroundInput;
 	[SerializeField] private string[] challengeOrderStrings;
 	private bool bgEnabled;
+	private Sprite loadedBackground;
 	private float initialFingerHeight;
 	private int selectedLevel;
 	private int completionPercentage;
@@ -280,7 +281,7 @@ public class GameController : MonoBehaviour {
 			} else if (appController.leveledChallengeNumber > 31 && appController.leveledChallengeNumber <= 50) {
 				float t0 = 3;
 				float t1 = 4;
-				return Mathf.Lerp (t0, t1, (appController.leveledChallengeNumber) / 19f);
+				return Mathf.Lerp (t0, t1, (appController.leveledChallengeNumber-31) / 19f);
 			} else {
 				return 7;
 			}
@@ -940,7 +941,8 @@ public class GameController : MonoBehaviour {
 			yield return www;
 
 			www.LoadImageIntoTexture(tex);
-			backgroundSprite.sprite = Sprite.Create(tex, new Rect(0,0,tex.width, tex.height), Vector2.one * 0.5f);
+			if (loadedBackground != null) { Destroy(loadedBackground.texture); Destroy(loadedBackground); }
+			backgroundSprite.sprite = loadedBackground = Sprite.Create(tex, new Rect(0,0,tex.width, tex.height), Vector2.one * 0.5f);
 			
 			float scaleValue = 16800f / tex.height;
 			
@@ -1023,7 +1025,8 @@ public class GameController : MonoBehaviour {
 
 		roundActive = false;
 
-		appController.lifetimeTotalGamesPlayed++;
+		if (!appController.LEVELING_ENABLED)
+			appController.lifetimeTotalGamesPlayed++;
 		StartCoroutine(WaitThenSaveLifetimeTotalGamesPlayed());
 
 		//Actions
@@ -1596,7 +1599,7 @@ public class GameController : MonoBehaviour {
 		
 		if(challengesController.GetChallengeActive())
 		{
-		  completionPercentage = (int)((float)measuredScore / (float)desiredCount);
+		  completionPercentage = (int)(100f * measuredScore / (float)desiredCount);
 		}
 
 		int desiredDotCount = countDots ? (int)shooterHitCount : -1;

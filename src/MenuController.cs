@@ -157,6 +157,7 @@ public class MenuController : MonoBehaviour {
 
 
 	private float progressValue = 0f;
+	private Coroutine slideProgressRoutine;
 
 	[SerializeField]
 	private Slider levelProgressSlider;
@@ -629,8 +630,8 @@ public class MenuController : MonoBehaviour {
 	public void SetProgressPerc(int platformCount, float dur)
   {
 		float toPerc = (float)platformCount / totalDistance;
-		StopCoroutine("SlideProgressPerc");
-		StartCoroutine(SlideProgressPerc(toPerc, dur));
+		if (slideProgressRoutine != null) StopCoroutine(slideProgressRoutine);
+		slideProgressRoutine = StartCoroutine(SlideProgressPerc(toPerc, dur));
 	}
 	private IEnumerator SlideProgressPerc(float toPerc, float dur) {
 		bool _lockstep = dur > 0;
@@ -654,7 +655,7 @@ public class MenuController : MonoBehaviour {
 		Vector2 pos = sliderEndpoints[0].anchoredPosition + Vector2.right * 
       (sliderEndpoints[1].anchoredPosition.x -
 			sliderEndpoints[0].anchoredPosition.x) *
-			progressValue;
+			Mathf.Clamp01(progressValue);
 		if(!float.IsNaN(pos.x) && !float.IsNaN(pos.y)) {
 			handleImage.gameObject.GetComponent<RectTransform>().anchoredPosition = pos;
 		}

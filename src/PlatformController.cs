@@ -282,7 +282,7 @@ public class PlatformController : MonoBehaviour
 
         // Z OFFSET CHECKERS TO BE AHEAD
         if(checker)
-            zPos += 1f;
+            pos.z += 1f;
 
         // ASSIGN CHECKER
         isChecker = checker;

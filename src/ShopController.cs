@@ -205,6 +205,7 @@ public class ShopController : MonoBehaviour
 
 	public void OnActionButton()
 	{
+		if (!actionButtonTappable) return;
 		actionButtonTappable = false;
 		Debug.Log("selected " + selectedBallIndex);
 		if(selectedBallIndex == 1)

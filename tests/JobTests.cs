@@ -92,7 +92,15 @@ public class JobTests
 		using var g = new Game(Segment.BLU_AUTO_LNCH_NVR);
 		g.Wait(1);
 		g.Do("click StartButton");
-		for (int i = 0; i < 30 && !g.Active("LevelFailText"); i++) g.Steer(1);
+		float checkerGap = 0; // how far the level's end (checker) platform is laid beyond the one before it
+		for (int i = 0; i < 1800 && !g.Active("LevelFailText"); i++)
+		{
+			g.Steer(0.01f);
+			var byZ = g.Scene.Pole.GetComponentsInChildren<PlatformController>().OrderBy(p => p.GetZPos()).ToList();
+			int c = byZ.FindIndex(p => p.isChecker);
+			if (checkerGap == 0 && c > 0) checkerGap = byZ[c].GetZPos() - byZ[c - 1].GetZPos();
+		}
+		Assert.True(checkerGap > 6, "checker laid " + checkerGap + " ahead"); // 1.3 separations of 4, and 1 more
 		Assert.Equal("关卡1\n通过了！", g.Text("LevelFailText"));
 		Assert.Equal(2, g.Pref(S.LeveledChallengeNumber));
 		g.Do("release", "wait 2", "click RestartButton", "wait 2");
