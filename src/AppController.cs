@@ -26,34 +26,34 @@ public class AppController : MonoBehaviour
 
 	void Awake()
 	{
-		if (!PlayerPrefs.HasKey(S.SegmentIndex))
-			PlayerPrefs.SetInt(S.SegmentIndex, UnityEngine.Random.Range(0, Enum.GetValues(typeof(Segment)).Length));
+		if (!PlayerPrefs.HasKey(PrefKeys.SegmentIndex))
+			PlayerPrefs.SetInt(PrefKeys.SegmentIndex, UnityEngine.Random.Range(0, Enum.GetValues(typeof(Segment)).Length));
 
-		string segment = ((Segment)PlayerPrefs.GetInt(S.SegmentIndex)).ToString();
+		string segment = ((Segment)PlayerPrefs.GetInt(PrefKeys.SegmentIndex)).ToString();
 		RED = segment.StartsWith("RED_");
 		AUTO = segment.Contains("_AUTO_");
 		CH = segment.Contains("_LCH_");
 		LEVELING_ENABLED = CH || segment.Contains("_LNCH_");
 		VR = segment.EndsWith("_VR");
 
-		leveledChallengeNumber = PlayerPrefs.GetInt(S.LeveledChallengeNumber);
-		bestScore = PlayerPrefs.GetInt(S.BestScore);
-		coinCount = PlayerPrefs.GetInt(S.CoinCount);
-		soundEnabled = PlayerPrefs.GetInt(S.SoundEnabled, 1) == 1;
-		vibrationEnabled = PlayerPrefs.GetInt(S.VibrationEnabled, 1) == 1;
-		controlsInverted = PlayerPrefs.GetInt(S.ControlsInverted) == 1;
-		currentBallIndex = PlayerPrefs.GetInt(S.CurrentBallIndex);
-		lifetimeTotalGamesPlayed = PlayerPrefs.GetInt(S.LifetimeTotalGamesPlayed);
-		lifetimeTotalRevivesUsed = PlayerPrefs.GetInt(S.LifetimeTotalRevivesUsed);
-		daysInARow = PlayerPrefs.GetInt(S.DaysInARow, 1);
-		isPremium = PlayerPrefs.GetInt(S.IsPremium) == 1;
+		leveledChallengeNumber = PlayerPrefs.GetInt(PrefKeys.LeveledChallengeNumber);
+		bestScore = PlayerPrefs.GetInt(PrefKeys.BestScore);
+		coinCount = PlayerPrefs.GetInt(PrefKeys.CoinCount);
+		soundEnabled = PlayerPrefs.GetInt(PrefKeys.SoundEnabled, 1) == 1;
+		vibrationEnabled = PlayerPrefs.GetInt(PrefKeys.VibrationEnabled, 1) == 1;
+		controlsInverted = PlayerPrefs.GetInt(PrefKeys.ControlsInverted) == 1;
+		currentBallIndex = PlayerPrefs.GetInt(PrefKeys.CurrentBallIndex);
+		lifetimeTotalGamesPlayed = PlayerPrefs.GetInt(PrefKeys.LifetimeTotalGamesPlayed);
+		lifetimeTotalRevivesUsed = PlayerPrefs.GetInt(PrefKeys.LifetimeTotalRevivesUsed);
+		daysInARow = PlayerPrefs.GetInt(PrefKeys.DaysInARow, 1);
+		isPremium = PlayerPrefs.GetInt(PrefKeys.IsPremium) == 1;
 
 		for (int i = 0; i < ballCompletions.Length; i++)
-			ballCompletions[i] = i == 0 || PlayerPrefs.GetInt(S.BallsComplete + i) == 1;
+			ballCompletions[i] = i == 0 || PlayerPrefs.GetInt(PrefKeys.BallsComplete + i) == 1;
 		ballsComplete = ballCompletions.Count(c => c);
 
 		for (int i = 0; i < challengeCompletions.Length; i++)
-			challengeCompletions[i] = PlayerPrefs.GetInt(S.ChallengesComplete + i) == 1;
+			challengeCompletions[i] = PlayerPrefs.GetInt(PrefKeys.ChallengesComplete + i) == 1;
 	}
 
 	void Start()
@@ -73,17 +73,17 @@ public class AppController : MonoBehaviour
 	public void UpdateDayTimer()
 	{
 		DateTime today = DateTime.Today;
-		if (PlayerPrefs.HasKey(S.LastSessionDate))
+		if (PlayerPrefs.HasKey(PrefKeys.LastSessionDate))
 		{
-			int days = (today - DateTime.Parse(PlayerPrefs.GetString(S.LastSessionDate))).Days;
+			int days = (today - DateTime.Parse(PlayerPrefs.GetString(PrefKeys.LastSessionDate))).Days;
 			if (days == 1)
 				daysInARow++;
 			else if (days > 1)
 				daysInARow = 1;
 		}
-		PlayerPrefs.SetString(S.LastSessionDate, today.ToString("yyyy-MM-dd"));
-		PlayerPrefs.SetInt(S.DaysInARow, daysInARow);
-		PlayerPrefs.SetInt(S.MaximumDaysInARow, Mathf.Max(daysInARow, PlayerPrefs.GetInt(S.MaximumDaysInARow)));
+		PlayerPrefs.SetString(PrefKeys.LastSessionDate, today.ToString("yyyy-MM-dd"));
+		PlayerPrefs.SetInt(PrefKeys.DaysInARow, daysInARow);
+		PlayerPrefs.SetInt(PrefKeys.MaximumDaysInARow, Mathf.Max(daysInARow, PlayerPrefs.GetInt(PrefKeys.MaximumDaysInARow)));
 	}
 
 	public void OnEndRound()
@@ -136,7 +136,7 @@ public class AppController : MonoBehaviour
 			if (bought)
 			{
 				isPremium = true;
-				PlayerPrefs.SetInt(S.IsPremium, 1);
+				PlayerPrefs.SetInt(PrefKeys.IsPremium, 1);
 			}
 		});
 	}
@@ -146,25 +146,25 @@ public class AppController : MonoBehaviour
 		Application.OpenURL("http://www.studio.example/instagram");
 	}
 
-	public void SaveLeveledChallengeNumber() { PlayerPrefs.SetInt(S.LeveledChallengeNumber, leveledChallengeNumber); }
-	public void SaveBestScore() { PlayerPrefs.SetInt(S.BestScore, bestScore); }
-	public void SaveCoinCount() { PlayerPrefs.SetInt(S.CoinCount, coinCount); }
-	public void SaveSoundEnabled() { PlayerPrefs.SetInt(S.SoundEnabled, soundEnabled ? 1 : 0); }
-	public void SaveVibrationEnabled() { PlayerPrefs.SetInt(S.VibrationEnabled, vibrationEnabled ? 1 : 0); }
-	public void SaveControlsInverted() { PlayerPrefs.SetInt(S.ControlsInverted, controlsInverted ? 1 : 0); }
-	public void SaveCurrentBallIndex() { PlayerPrefs.SetInt(S.CurrentBallIndex, currentBallIndex); }
-	public void SaveLifetimeTotalGamesPlayed() { PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, lifetimeTotalGamesPlayed); }
-	public void SaveLifetimeTotalRevivesUsed() { PlayerPrefs.SetInt(S.LifetimeTotalRevivesUsed, lifetimeTotalRevivesUsed); }
+	public void SaveLeveledChallengeNumber() { PlayerPrefs.SetInt(PrefKeys.LeveledChallengeNumber, leveledChallengeNumber); }
+	public void SaveBestScore() { PlayerPrefs.SetInt(PrefKeys.BestScore, bestScore); }
+	public void SaveCoinCount() { PlayerPrefs.SetInt(PrefKeys.CoinCount, coinCount); }
+	public void SaveSoundEnabled() { PlayerPrefs.SetInt(PrefKeys.SoundEnabled, soundEnabled ? 1 : 0); }
+	public void SaveVibrationEnabled() { PlayerPrefs.SetInt(PrefKeys.VibrationEnabled, vibrationEnabled ? 1 : 0); }
+	public void SaveControlsInverted() { PlayerPrefs.SetInt(PrefKeys.ControlsInverted, controlsInverted ? 1 : 0); }
+	public void SaveCurrentBallIndex() { PlayerPrefs.SetInt(PrefKeys.CurrentBallIndex, currentBallIndex); }
+	public void SaveLifetimeTotalGamesPlayed() { PlayerPrefs.SetInt(PrefKeys.LifetimeTotalGamesPlayed, lifetimeTotalGamesPlayed); }
+	public void SaveLifetimeTotalRevivesUsed() { PlayerPrefs.SetInt(PrefKeys.LifetimeTotalRevivesUsed, lifetimeTotalRevivesUsed); }
 
 	public void SaveBallCompletions(int index)
 	{
-		PlayerPrefs.SetInt(S.BallsComplete + index, ballCompletions[index] ? 1 : 0);
+		PlayerPrefs.SetInt(PrefKeys.BallsComplete + index, ballCompletions[index] ? 1 : 0);
 		ballsComplete = ballCompletions.Count(c => c);
 	}
 
 	public void SaveChallengeCompletions()
 	{
 		for (int i = 0; i < challengeCompletions.Length; i++)
-			PlayerPrefs.SetInt(S.ChallengesComplete + i, challengeCompletions[i] ? 1 : 0);
+			PlayerPrefs.SetInt(PrefKeys.ChallengesComplete + i, challengeCompletions[i] ? 1 : 0);
 	}
 }

@@ -24,8 +24,8 @@ public sealed class Game : IDisposable
 		Environment.SetEnvironmentVariable("WWW_HOSTS", "game.server.example=" + ConfigServer.Start());
 		Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", prefs);
 		PlayerPrefs.Reload();
-		PlayerPrefs.SetInt(global::S.SegmentIndex, (int)segment);
-		if (level > 0) PlayerPrefs.SetInt(global::S.LeveledChallengeNumber, level);
+		PlayerPrefs.SetInt(PrefKeys.SegmentIndex, (int)segment);
+		if (level > 0) PlayerPrefs.SetInt(PrefKeys.LeveledChallengeNumber, level);
 		setup?.Invoke();
 		UnityEngine.Random.InitState(7);
 		Relaunch();

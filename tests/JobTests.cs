@@ -12,7 +12,7 @@ public class JobTests
 	[Fact]
 	public void LaunchLoadsProgressAndShowsHome()
 	{
-		using var g = new Game(Segment.BLU_MANU_LNCH_NVR, 3, () => PlayerPrefs.SetInt(S.BestScore, 42));
+		using var g = new Game(Segment.BLU_MANU_LNCH_NVR, 3, () => PlayerPrefs.SetInt(PrefKeys.BestScore, 42));
 		g.Wait(1);
 		Assert.True(g.Scene.App.LEVELING_ENABLED && !g.Scene.App.RED && !g.Scene.App.AUTO);
 		Assert.Equal("最佳42", g.Text("Canvas/BestText"));
@@ -37,7 +37,7 @@ public class JobTests
 		Assert.Equal("教程", g.Text("TutorialTitleText"));
 		g.Do("click OkayButton", "wait 2");
 		Assert.False(g.Active("TutorialTitleText"));
-		Assert.Equal(1, g.Pref(S.LeveledChallengeNumber));
+		Assert.Equal(1, g.Pref(PrefKeys.LeveledChallengeNumber));
 		Assert.True(g.Active("StartButton"));
 	}
 
@@ -56,7 +56,7 @@ public class JobTests
 		g.Do("release", "wait 6"); // the second-chance offer runs out
 		Assert.True(g.Active("StartButton"));
 		Assert.Equal("最佳" + score, g.Text("Canvas/BestText"));
-		Assert.Equal((score, 1), (g.Pref(S.BestScore), g.Pref(S.LifetimeTotalGamesPlayed)));
+		Assert.Equal((score, 1), (g.Pref(PrefKeys.BestScore), g.Pref(PrefKeys.LifetimeTotalGamesPlayed)));
 	}
 
 	[Fact]
@@ -102,7 +102,7 @@ public class JobTests
 		}
 		Assert.True(checkerGap > 6, "checker laid " + checkerGap + " ahead"); // 1.3 separations of 4, and 1 more
 		Assert.Equal("关卡1\n通过了！", g.Text("LevelFailText"));
-		Assert.Equal(2, g.Pref(S.LeveledChallengeNumber));
+		Assert.Equal(2, g.Pref(PrefKeys.LeveledChallengeNumber));
 		g.Do("release", "wait 2", "click RestartButton", "wait 2");
 		Assert.Equal(new[] { "2", "3" }, new[] { g.Text("Square0/Text"), g.Text("Square1/Text") });
 		Assert.True(g.Active("StartButton"));
@@ -111,7 +111,7 @@ public class JobTests
 	[Fact]
 	public void ChallengeIsPickedPlayedSavedAndLost()
 	{
-		using var g = new Game(setup: () => PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, 2)); // the third game unlocks a ball
+		using var g = new Game(setup: () => PlayerPrefs.SetInt(PrefKeys.LifetimeTotalGamesPlayed, 2)); // the third game unlocks a ball
 		g.Wait(1);
 		string[] Circles() => EngineHost.AllObjects().Where(o => o.name == "ChallengeCircle(Clone)").Take(3)
 			.Select(c => c.transform.Find("Lock").gameObject.activeSelf ? "locked" : c.GetComponent<Image>().color.Equals(new Color(0.35f, 0.85f, 0.35f)) ? "done" : "open").ToArray();
@@ -126,7 +126,7 @@ public class JobTests
 		g.Do("release", "click RestartButton", "wait 1"); // tapped at once: the ball unlock follows
 		Assert.Equal("NEW BALL!", g.Text("UnlockText"));
 		g.Do("wait 3", "click EquipButton", "wait 1");
-		Assert.Equal(1, g.Pref(S.ChallengesComplete + 0));
+		Assert.Equal(1, g.Pref(PrefKeys.ChallengesComplete + 0));
 		Assert.Equal(new[] { "done", "open", "locked" }, Circles());
 
 		g.Do("click Number", "click Panel/LevelPanel/StartButton", "wait 1", "click StartButton");
@@ -156,7 +156,7 @@ public class JobTests
 		Assert.Contains("receiveUnityMessage {\"cmd\":\"6\"}", g.Log);
 		Assert.Contains("Reviving...", g.Log);
 		Assert.False(g.Active("Revive"));
-		Assert.Equal(1, g.Pref(S.LifetimeTotalRevivesUsed));
+		Assert.Equal(1, g.Pref(PrefKeys.LifetimeTotalRevivesUsed));
 		int score = int.Parse(g.Text("Canvas/ScoreText"));
 		g.Steer(2);
 		Assert.True(int.Parse(g.Text("Canvas/ScoreText")) > score);
@@ -169,7 +169,7 @@ public class JobTests
 	[Fact]
 	public void MilestoneUnlocksABallAfterARound()
 	{
-		using var g = new Game(setup: () => PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, 2));
+		using var g = new Game(setup: () => PlayerPrefs.SetInt(PrefKeys.LifetimeTotalGamesPlayed, 2));
 		g.Wait(1);
 		g.Do("click StartButton");
 		g.Steer(1.5f);
@@ -178,20 +178,20 @@ public class JobTests
 		Assert.Equal("NEW BALL!", g.Text("UnlockText"));
 		Assert.True(g.Active("UnlockBalls/Ball2") && g.Active("EquipButton"));
 		Assert.Equal("装备", g.Text("EquipButton/Text"));
-		Assert.Equal(1, g.Pref(S.BallsComplete + 2));
+		Assert.Equal(1, g.Pref(PrefKeys.BallsComplete + 2));
 		g.Do("click EquipButton", "wait 1");
-		Assert.Equal(2, g.Pref(S.CurrentBallIndex));
+		Assert.Equal(2, g.Pref(PrefKeys.CurrentBallIndex));
 		Assert.True(g.Active("StartButton") && !g.Active("UnlockView"));
 	}
 
 	[Fact]
 	public void ShopPicksUnlockedBallsAndExplainsLockedOnes()
 	{
-		using var g = new Game(setup: () => { PlayerPrefs.SetInt(S.BallsComplete + 3, 1); PlayerPrefs.SetInt(S.BestScore, 120); });
+		using var g = new Game(setup: () => { PlayerPrefs.SetInt(PrefKeys.BallsComplete + 3, 1); PlayerPrefs.SetInt(PrefKeys.BestScore, 120); });
 		g.Wait(0.5f);
 		Assert.Equal("2/18", g.Text("ShopButton/CompletionText"));
 		g.Do("click ShopButton", "click Ball3");
-		Assert.Equal(3, g.Pref(S.CurrentBallIndex));
+		Assert.Equal(3, g.Pref(PrefKeys.CurrentBallIndex));
 		Assert.True(g.Active("Player/Ball/Ball3") && !g.Active("Player/Ball/Ball0"));
 		g.Do("click Ball6");
 		Assert.Equal("得分500分以上\n(120/500)", g.Text("Shop/Panel/LevelPanel/DescriptionText"));
@@ -199,7 +199,7 @@ public class JobTests
 		Assert.Equal(("在Instagram上关注我们", "关注"), (g.Text("ActionPanel/DescriptionText"), g.Text("ActionButton/Text")));
 		g.Do("click ActionButton", "wait 1");
 		Assert.Contains("OpenURL http://www.partner.example/instagram", g.Log);
-		Assert.Equal(1, g.Pref(S.BallsComplete + 1));
+		Assert.Equal(1, g.Pref(PrefKeys.BallsComplete + 1));
 		Assert.True(g.Active("UnlockBalls/Ball1"));
 	}
 
@@ -209,7 +209,7 @@ public class JobTests
 		using var g = new Game();
 		g.Wait(0.5f);
 		g.Do("click SettingsButton", "click SoundButton", "click VibrateButton", "click ControlsButton");
-		Assert.Equal((0, 0, 1), (g.Pref(S.SoundEnabled), g.Pref(S.VibrationEnabled), g.Pref(S.ControlsInverted)));
+		Assert.Equal((0, 0, 1), (g.Pref(PrefKeys.SoundEnabled), g.Pref(PrefKeys.VibrationEnabled), g.Pref(PrefKeys.ControlsInverted)));
 		Assert.Equal("sound off", g.Obj("SoundButton").GetComponent<Image>().sprite.name);
 		Assert.Equal("倒置控制", g.Text("ControlsButton/Text"));
 		g.Do("click InfoButton");
@@ -225,7 +225,7 @@ public class JobTests
 			"[leaderboard] ReportScore 0 YOUR_LEADERBOARD_ID", "[leaderboard] ShowLeaderboardUI", "[store] RestorePurchases",
 			"OpenURL http://www.studio.example/instagram", "{\"cmd\":\"5\"}", "{\"cmd\":\"20\"}" })
 			Assert.Contains(line, g.Log);
-		Assert.Equal((false, -1), (g.Scene.App.isPremium, g.Pref(S.IsPremium)));
+		Assert.Equal((false, -1), (g.Scene.App.isPremium, g.Pref(PrefKeys.IsPremium)));
 	}
 
 	[Fact]
@@ -266,14 +266,14 @@ public class JobTests
 	{
 		using var g = new Game(setup: () =>
 		{
-			PlayerPrefs.SetString(S.LastSessionDate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
-			PlayerPrefs.SetInt(S.DaysInARow, 3);
-			PlayerPrefs.SetInt(S.BallsComplete + 9, 1);
-			PlayerPrefs.SetInt(S.LifetimeTotalGamesPlayed, 2);
-			PlayerPrefs.SetInt(S.LifetimeTotalRevivesUsed, 2);
+			PlayerPrefs.SetString(PrefKeys.LastSessionDate, DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+			PlayerPrefs.SetInt(PrefKeys.DaysInARow, 3);
+			PlayerPrefs.SetInt(PrefKeys.BallsComplete + 9, 1);
+			PlayerPrefs.SetInt(PrefKeys.LifetimeTotalGamesPlayed, 2);
+			PlayerPrefs.SetInt(PrefKeys.LifetimeTotalRevivesUsed, 2);
 		});
 		g.Wait(0.5f);
-		Assert.Equal((4, 4), (g.Pref(S.DaysInARow), g.Pref(S.MaximumDaysInARow)));
+		Assert.Equal((4, 4), (g.Pref(PrefKeys.DaysInARow), g.Pref(PrefKeys.MaximumDaysInARow)));
 		string Condition(int ball) { g.Do("click Ball" + ball); string s = g.Text("Shop/Panel/LevelPanel/DescriptionText"); g.Do("click OkButton"); return s; }
 		g.Do("click ShopButton");
 		Assert.Equal("连续玩5天\n(4/5)", Condition(10));

@@ -11,7 +11,7 @@ public class RuleTests
 	[Fact]
 	public void ChallengeCirclesShowDoneCurrentAndLocked()
 	{
-		using var g = new Game(setup: () => { PlayerPrefs.SetInt(S.ChallengesComplete + 0, 1); PlayerPrefs.SetInt(S.ChallengesComplete + 2, 1); });
+		using var g = new Game(setup: () => { PlayerPrefs.SetInt(PrefKeys.ChallengesComplete + 0, 1); PlayerPrefs.SetInt(PrefKeys.ChallengesComplete + 2, 1); });
 		g.Wait(0.2f);
 		Transform[] circles = EngineHost.AllObjects().Where(o => o.name == "ChallengeCircle(Clone)").Select(o => o.transform).ToArray();
 		string Look(Transform c)
@@ -73,7 +73,7 @@ public class RuleTests
 		app.lifetimeTotalGamesPlayed = 3;
 		Assert.True(gc.CheckForUnlock(false));
 		Assert.Equal(2, Shown());
-		Assert.Equal(1, g.Pref(S.BallsComplete + 2));
+		Assert.Equal(1, g.Pref(PrefKeys.BallsComplete + 2));
 		Assert.False(gc.CheckForUnlock(false)); // an unlocked ball is not offered again
 		app.bestScore = 1200; // two score milestones at once: one now, the other at the next check
 		Assert.True(gc.CheckForUnlock(false));
@@ -181,13 +181,13 @@ public class RuleTests
 	{
 		using var g = new Game(setup: () =>
 		{
-			PlayerPrefs.SetString(S.LastSessionDate, DateTime.Today.AddDays(-daysAgo).ToString("yyyy-MM-dd"));
-			PlayerPrefs.SetInt(S.DaysInARow, 3);
-			PlayerPrefs.SetInt(S.MaximumDaysInARow, 3);
-			PlayerPrefs.SetInt(S.BallsComplete + 9, 1);
+			PlayerPrefs.SetString(PrefKeys.LastSessionDate, DateTime.Today.AddDays(-daysAgo).ToString("yyyy-MM-dd"));
+			PlayerPrefs.SetInt(PrefKeys.DaysInARow, 3);
+			PlayerPrefs.SetInt(PrefKeys.MaximumDaysInARow, 3);
+			PlayerPrefs.SetInt(PrefKeys.BallsComplete + 9, 1);
 		});
-		Assert.Equal((days, max), (g.Pref(S.DaysInARow), g.Pref(S.MaximumDaysInARow)));
-		Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), PlayerPrefs.GetString(S.LastSessionDate));
+		Assert.Equal((days, max), (g.Pref(PrefKeys.DaysInARow), g.Pref(PrefKeys.MaximumDaysInARow)));
+		Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), PlayerPrefs.GetString(PrefKeys.LastSessionDate));
 	}
 
 	[Fact]

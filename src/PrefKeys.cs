@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class S
+public static class PrefKeys
 {
 	public static string IsPremium = "premu";
     public static string SegmentIndex = "segmi";
