@@ -186,7 +186,7 @@ public class AdsManagerInfo : MonoBehaviour
             {
                 Dictionary<string, string> dics = new Dictionary<string, string>();
                 dics.Add("cmd", Const.CMD_CLOSE_VIEDO + "");
-                dics.Add("flag", "1");
+                dics.Add(Const.FLAG, Const.FLAG_TRUE);
                 ReceiveJavaMessage(JsonConvert.SerializeObject(dics));
             }
         }
@@ -221,8 +221,8 @@ public class AdsManagerInfo : MonoBehaviour
                 case Const.CMD_CLOSE_VIEDO:
                 {
                     string v;
-                    data.TryGetValue("flag", out v);
-                    if (v == "1")
+                    data.TryGetValue(Const.FLAG, out v);
+                    if (v == Const.FLAG_TRUE)
                     {
                         ReceiveVideoReward();
                     }
@@ -231,8 +231,8 @@ public class AdsManagerInfo : MonoBehaviour
                 case Const.CMD_CLOSE_INTERSTITIAL:
                 {
                     string v;
-                    data.TryGetValue("flag", out v);
-                    if (v == "1")
+                    data.TryGetValue(Const.FLAG, out v);
+                    if (v == Const.FLAG_TRUE)
                     {
                         ReceiveVideoReward();
                     }
