@@ -648,24 +648,24 @@ public class GameController : MonoBehaviour {
 
 		//STREAKS
 		if(appController.daysInARow >= 2 && !appController.ballCompletions[(int)Constants.BALLS.SAPPHIRE]) {
-            indicesToUnlock.Add(9);
+            indicesToUnlock.Add((int)Constants.BALLS.SAPPHIRE);
 		}
 		if(appController.daysInARow >= 5 && !appController.ballCompletions[(int)Constants.BALLS.AMETHYST]) {
-            indicesToUnlock.Add(10);
+            indicesToUnlock.Add((int)Constants.BALLS.AMETHYST);
 		}
 		if(appController.daysInARow >= 10 && !appController.ballCompletions[(int)Constants.BALLS.RUBY]) {
-            indicesToUnlock.Add(11);
+            indicesToUnlock.Add((int)Constants.BALLS.RUBY);
 		}
 
         //REVIVES
         if(appController.lifetimeTotalRevivesUsed >= 5 && !appController.ballCompletions[(int)Constants.BALLS.EMERALD]) {
-            indicesToUnlock.Add(15);
+            indicesToUnlock.Add((int)Constants.BALLS.EMERALD);
         }
         if(appController.lifetimeTotalRevivesUsed >= 10 && !appController.ballCompletions[(int)Constants.BALLS.GRAY]) {
-            indicesToUnlock.Add(16);
+            indicesToUnlock.Add((int)Constants.BALLS.GRAY);
         }
         if(appController.lifetimeTotalRevivesUsed >= 25 && !appController.ballCompletions[(int)Constants.BALLS.CARROT]) {
-            indicesToUnlock.Add(17);
+            indicesToUnlock.Add((int)Constants.BALLS.CARROT);
         }
 
 		//GAMES PLAYED
