@@ -68,19 +68,19 @@ public class PlatformController_Old1 : MonoBehaviour {
 		}
 		graySectors = new GameObject[numGray];
 		redSectors = new GameObject[numRed];
-		int aah = 0;
-		int aaha = 0;
+		int grayIndex = 0;
+		int redIndex = 0;
 		for (int a = 0; a < childrenCount; a++) {
 			GameObject go = transform.GetChild (a).gameObject;
 			string tag = go.tag;
 			switch (tag) {
 			case "red":
-				redSectors[aaha] = go;
-				aaha++;
+				redSectors[redIndex] = go;
+				redIndex++;
 				break;
 			case "platform":
-				graySectors[aah] = go;
-				aah++;
+				graySectors[grayIndex] = go;
+				grayIndex++;
 				break;
 			}
 		}
