@@ -1599,7 +1599,7 @@ public class GameController : MonoBehaviour {
 		
 		if(challengesController.GetChallengeActive())
 		{
-		  completionPercentage = (int)(100f * measuredScore / (float)desiredCount);
+		  completionPercentage = (int)(100f * measuredScore / desiredCount);
 		}
 
 		int desiredDotCount = countDots ? (int)shooterHitCount : -1;
@@ -1684,8 +1684,8 @@ public class GameController : MonoBehaviour {
 	
 	public void SetSliderPos(float perc)
 	{
-        float prevP = (float)platformCount / (float)(menuController.totalDistance+1);
-        float currP = (float)(platformCount + 1) / (float)(menuController.totalDistance+1);
+        float prevP = (float)platformCount / (menuController.totalDistance+1);
+        float currP = (float)(platformCount + 1) / (menuController.totalDistance+1);
 
         float setP = Mathf.Lerp(prevP, currP, perc);
         menuController.SetSliderPos(setP, true);
@@ -2035,8 +2035,7 @@ public class GameController : MonoBehaviour {
 
 		if (challengesController.GetChallengeActive())
 		{
-			PlatformController tempPlatformController = spawnedPlatforms[0];
-			angleOffset = tempPlatformController.GetAngle() - 270; 
+			angleOffset = spawnedPlatforms[0].GetAngle() - 270; 
 		}
 
 
@@ -2272,8 +2271,7 @@ public class GameController : MonoBehaviour {
 
 	void SpawnNextTube()
 	{
-		float tempZPos = 0;
-		float zPos = lastSpawnedTube != null ? lastSpawnedTube.transform.localPosition.z + (tubeLength*1) : tempZPos;
+		float zPos = lastSpawnedTube != null ? lastSpawnedTube.transform.localPosition.z + (tubeLength*1) : 0;
 		SpawnTube(zPos);
 	}
 

@@ -86,19 +86,19 @@ public class PlatformController : MonoBehaviour
             {
 				float leveledMovingSpeedMin = 0.1f;
 				float leveledMovingSpeedMax = 0.1f;
-                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, ((float)appController.leveledChallengeNumber / 10f));
+                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, (appController.leveledChallengeNumber / 10f));
             }
             else if(appController.leveledChallengeNumber > 10 && appController.leveledChallengeNumber <= 31)
             {
 		        float leveledMovingSpeedMin = 0.15f;
 				float leveledMovingSpeedMax = 0.25f;
-                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, ((float)(appController.leveledChallengeNumber - 10) / 21f));
+                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, ((appController.leveledChallengeNumber - 10) / 21f));
             }
             else if(appController.leveledChallengeNumber > 31 && appController.leveledChallengeNumber <= 50)
             {
                 float leveledMovingSpeedMin = 0.25f;
 				float leveledMovingSpeedMax = 0.4f;
-                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, ((float)(appController.leveledChallengeNumber - 31) / 19f));
+                return Mathf.Lerp(leveledMovingSpeedMin, leveledMovingSpeedMax, ((appController.leveledChallengeNumber - 31) / 19f));
             }
             return 0.4f;
         }

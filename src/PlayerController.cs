@@ -399,7 +399,6 @@ public class PlayerController : MonoBehaviour {
 			finishedChallengeLevel = gameController.AddToScore (deltaScore);
 			if (!finishedChallengeLevel && !gameController.tutorialActive) {
 				string flavorString = flavorStrings[Random.Range (0, flavorStrings.Length)];
-				bool hitLastSpot = this.hitLastSpot;
 				currentPlatform.PlayAnim (deltaScore, flavorString, hitLastSpot);
 			}
 		}
